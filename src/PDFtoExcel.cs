@@ -1,27 +1,39 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Security;
+using MiniExcelLibs;
 
 public static class PDFtoExcel
 {
 
     /// <summary>
-    /// Parses only the first run of digits and returns 0 when there is none; for example "Rs 12.50"
-    /// gives 12.
+    /// Parses the first number in the text, thousands separators dropped, and returns 0 when there
+    /// is none; for example "Rs 12.50" gives 12.50 and "1,250.75" gives 1250.75.
     /// </summary>
     public static decimal FilterDecimal(string query)
     {
-        string Decimalresults = Regex.Match(query, @"\d+").Value;
+        string Decimalresults = Regex.Match(query, @"\d[\d,]*(\.\d+)?").Value.Replace(",", "");
         if (Decimalresults != string.Empty)
         {
-            return decimal.Parse(Decimalresults);
+            return decimal.Parse(Decimalresults, CultureInfo.InvariantCulture);
         }
         return 0M;
+    }
+
+    /// <summary>
+    /// Writes the table, a header row of its column names then one row per line, as
+    /// files/download/filename.
+    /// </summary>
+    public static void CreateExcel(DataTable dt, string filename)
+    {
+        MiniExcel.SaveAs(HttpContext.Current.Server.MapPath("~/files/download/" + filename), dt, overwriteFile: true);
     }
 
     /// <summary>

@@ -108,7 +108,7 @@ namespace PDFtoEXCEL.Pages
                         // mandatory columns.
                         dtExcel.Columns.Add(dr["ppd_excelcolumn"].ToString());
                     }
-                    string filepath = Server.MapPath(@"\files\upload\" + filename);
+                    string filepath = Server.MapPath("/files/upload/" + filename);
 
                     PdfReader reader = new PdfReader(@filepath);
                     for (int page = 1; page <= reader.NumberOfPages; page++)
@@ -210,8 +210,7 @@ namespace PDFtoEXCEL.Pages
                                 }
                                 if (dr1["ppd_datatype"].ToString() == "decimal")
                                 {
-                                    // Keeps only the first run of digits, so a separator splits
-                                    // the number. For example "1,250.75" yields 1.
+                                    // The number in the text: "1,250.75" yields 1250.75.
                                     lastword = Convert.ToString(PDFtoExcel.FilterDecimal(lastword));
                                 }
                                 // Tabs and line breaks are stripped so multi-line region text fits
@@ -258,24 +257,7 @@ namespace PDFtoEXCEL.Pages
                             x = 0;
                             if (_previousRow != null && count != 0)
                             {
-                                // Fields with line number -1 are taken from the row just before
-                                // the new line starts, which is the last continuation row.
-                                foreach (DataRow dr1 in dttemplate.Select("ppd_linenumber='-1'"))
-                                {
-                                    drow[dr1["ppd_excelcolumn"].ToString()] = _previousRow[dr1["ppd_excelcolumn"].ToString()].ToString();
-                                }
-                                foreach (DataRow dr1 in dttemplate.Select("ppd_worddrop=true"))
-                                {
-                                    // Text that word-drop columns appended from other fields
-                                    // sharing the same llx is removed again.
-                                    foreach (DataRow dr2 in dttemplate.Select("ppd_llx='" + dr1["ppd_llx"].ToString() + "' and ppd_linenumber<>0"))
-                                    {
-                                        if (drow[dr1["ppd_excelcolumn"].ToString()].ToString() != drow[dr2["ppd_excelcolumn"].ToString()].ToString())
-                                        {
-                                            drow[dr1["ppd_excelcolumn"].ToString()] = drow[dr1["ppd_excelcolumn"].ToString()].ToString().Replace(drow[dr2["ppd_excelcolumn"].ToString()].ToString(), "");
-                                        }
-                                    }
-                                }
+                                FinishLine(drow, _previousRow, dttemplate);
                             }
                             count++;
                             // The first start has nothing before it, so dtNew gets its first row
@@ -314,8 +296,13 @@ namespace PDFtoEXCEL.Pages
 
                     #endregion
 
-                    // The last accumulated line is never added, because rows are only added when
-                    // the next start is found.
+                    // The last line has no next start to finish it, so it is finished and added
+                    // here the same way.
+                    if (count > 0)
+                    {
+                        FinishLine(drow, _previousRow, dttemplate);
+                        dtNew.Rows.Add(drow);
+                    }
                     filename = filename.Replace(".pdf", "") + ".xlsx";
                     // Writes a file with the same name and .xlsx in place of .pdf; the download
                     // handler builds the same name.
@@ -330,6 +317,30 @@ namespace PDFtoEXCEL.Pages
             }
 
 
+        }
+        /// <summary>
+        /// Finishes an invoice line before it is added to the sheet.
+        /// </summary>
+        private void FinishLine(DataRow drow, DataRow _previousRow, DataTable dttemplate)
+        {
+            // Fields with line number -1 are taken from the row just before
+            // the new line starts, which is the last continuation row.
+            foreach (DataRow dr1 in dttemplate.Select("ppd_linenumber='-1'"))
+            {
+                drow[dr1["ppd_excelcolumn"].ToString()] = _previousRow[dr1["ppd_excelcolumn"].ToString()].ToString();
+            }
+            foreach (DataRow dr1 in dttemplate.Select("ppd_worddrop=true"))
+            {
+                // Text that word-drop columns appended from other fields
+                // sharing the same llx is removed again.
+                foreach (DataRow dr2 in dttemplate.Select("ppd_llx='" + dr1["ppd_llx"].ToString() + "' and ppd_linenumber<>0"))
+                {
+                    if (drow[dr1["ppd_excelcolumn"].ToString()].ToString() != drow[dr2["ppd_excelcolumn"].ToString()].ToString())
+                    {
+                        drow[dr1["ppd_excelcolumn"].ToString()] = drow[dr1["ppd_excelcolumn"].ToString()].ToString().Replace(drow[dr2["ppd_excelcolumn"].ToString()].ToString(), "");
+                    }
+                }
+            }
         }
         /// <summary>
         /// Returns the text whose rendering falls inside the rectangle given as llx, lly, urx, ury
@@ -544,11 +555,11 @@ namespace PDFtoEXCEL.Pages
                 {
                     // The stored name with .pdf replaced by .xlsx, which matches the name
                     // pdfToExcel wrote.
-                    FilesDownload("\\files\\download\\" + lblExcelfile.Text.ToString(), "application /vnd.ms-excel");
+                    FilesDownload("/files/download/" + lblExcelfile.Text.ToString(), "application /vnd.ms-excel");
                 }
                 else
                 {
-                    FilesDownload("\\files\\upload\\" + lblExcelfile.Text.ToString(), "text/html");
+                    FilesDownload("/files/upload/" + lblExcelfile.Text.ToString(), "text/html");
                 }
             }
             catch (Exception ex)

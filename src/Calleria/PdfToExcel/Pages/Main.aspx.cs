@@ -75,8 +75,8 @@ namespace Calleria.PdfToExcel.Pages
                                 List<string> cookiesChecked = PDFtoExcel.GetCookies();
                                 string Customfilename = cookiesChecked[0] + "_" + filename;
 
-                                fuPDFtoEXCEL.SaveAs(Server.MapPath(@"\files\upload\" + Customfilename));
-                                reader = new PdfReader(Server.MapPath(@"\files\upload\" + Customfilename));
+                                fuPDFtoEXCEL.SaveAs(Server.MapPath("/files/upload/" + Customfilename));
+                                reader = new PdfReader(Server.MapPath("/files/upload/" + Customfilename));
 
                                 string custverifytext = dt.Rows[0]["pcd_verifyData"].ToString();
                                 string pdfverifytext = getParagraphByCoOrdinate(reader, 1, float.Parse(dt.Rows[0]["pdc_llx"].ToString()), float.Parse(dt.Rows[0]["pdc_lly"].ToString()), float.Parse(dt.Rows[0]["pdc_urx"].ToString()), float.Parse(dt.Rows[0]["pdc_ury"].ToString()));

@@ -38,7 +38,7 @@ namespace Calleria.PdfToExcel.Pages
         private void test()
         {
             MyLocationTextExtractionStrategy strategy = new MyLocationTextExtractionStrategy();
-            string filepath = Server.MapPath("~\\files\\upload\\1_lu.pdf");
+            string filepath = Server.MapPath("~/files/upload/1_lu.pdf");
 
             // One strategy is shared across pages, so myPoints gathers chunks from every page in
             // order.
