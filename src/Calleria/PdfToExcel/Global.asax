@@ -1,0 +1,1 @@
+<%@ Application Inherits="Calleria.PdfToExcel.Global" Language="C#" %>
