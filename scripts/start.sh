@@ -19,7 +19,7 @@ mariadbd --datadir="$RUN/db" --socket="$RUN/mysql.sock" --pid-file="$RUN/mariadb
     --bind-address=127.0.0.1 --lower-case-table-names=1 --user=root >"$RUN/mariadb.log" 2>&1 &
 for _ in $(seq 60); do [ -S "$RUN/mysql.sock" ] && break; sleep 0.5; done
 mariadb -S "$RUN/mysql.sock" -u root -e "CREATE DATABASE pdftoexcel;
-    CREATE USER 'pdftoexcel'@'%' IDENTIFIED BY 'pdftoexcel'; GRANT ALL ON pdftoexcel.* TO 'pdftoexcel'@'%';"
+    CREATE USER 'pdftoexcel'@'localhost' IDENTIFIED BY 'pdftoexcel'; GRANT ALL ON pdftoexcel.* TO 'pdftoexcel'@'localhost';"
 mariadb -S "$RUN/mysql.sock" -u root pdftoexcel <"$WEB/App_Data/schema.sql"
 
 python3 stubs/sms-gateway/sms_gateway.py 8025 "$RUN/sms.log" >"$RUN/sms-gateway.log" 2>&1 &
