@@ -8,8 +8,12 @@ PACKAGES="mono-complete mono-fastcgi-server4 nginx mariadb-server"
 dpkg -s $PACKAGES >/dev/null 2>&1 || { apt-get update; DEBIAN_FRONTEND=noninteractive apt-get install -y $PACKAGES; }
 
 # Stop what an earlier start left running: rebuilding under a running host may kill it.
-for pid in "$RUN"/*.pid; do [ -f "$pid" ] && kill "$(cat "$pid")" 2>/dev/null || true; done
-sleep 2
+for pidfile in "$RUN"/*.pid; do
+    [ -f "$pidfile" ] || continue
+    pid=$(cat "$pidfile")
+    kill "$pid" 2>/dev/null || true
+    for _ in $(seq 100); do kill -0 "$pid" 2>/dev/null || break; sleep 0.2; done
+done
 rm -rf "$RUN" && mkdir -p "$RUN" "$WEB/files/upload" "$WEB/files/download"
 
 dotnet build src/PdfToExcel.csproj -nologo -v q
