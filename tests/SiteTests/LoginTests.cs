@@ -57,9 +57,15 @@ namespace SiteTests
             Assert.Contains("toastr.error('This Mobile Number Already Registered')", browser.Html);
             await browser.PostBack("lnkRegVerify", new Dictionary<string, string> { { "txtRegMobile", Browser.NewMobile() }, { "txtRegEmail", "k@x.in" } });
             Assert.Contains("toastr.error('Invalid Email Id')", browser.Html);
-            await browser.PostBack("lnkRegVerify", new Dictionary<string, string> { { "txtRegMobile", Browser.NewMobile() }, { "txtRegEmail", "kala@example.com" } });
+            string other = Browser.NewMobile();
+            await browser.PostBack("lnkRegVerify", new Dictionary<string, string> { { "txtRegMobile", other }, { "txtRegEmail", "kala@example.com" } });
             await browser.PostBack("lnkRegOTP", new Dictionary<string, string> { { "txtRegOTP", "00000x" } });
             Assert.Contains("toastr.error('Invalid OTP')", browser.Html);
+            Assert.DoesNotContain("txtRegName", browser.Html);
+            // After three wrong codes the sent one no longer verifies.
+            await browser.PostBack("lnkRegOTP", new Dictionary<string, string> { { "txtRegOTP", "00000x" } });
+            await browser.PostBack("lnkRegOTP", new Dictionary<string, string> { { "txtRegOTP", "00000x" } });
+            await browser.PostBack("lnkRegOTP", new Dictionary<string, string> { { "txtRegOTP", Browser.Otp(other) } });
             Assert.DoesNotContain("txtRegName", browser.Html);
         }
 
@@ -72,6 +78,15 @@ namespace SiteTests
             await browser.Get("/Login");
             await browser.PostBack("lnkForgot", new Dictionary<string, string> { { "txtLogMobile", mobile } });
             Assert.Contains("$('#ForgotPassword').modal('show')", browser.Html);
+            // After three wrong codes the sent one no longer sets the password; a new one does.
+            for (int i = 0; i < 3; i++)
+            {
+                await browser.PostBack("lnkFSave", new Dictionary<string, string> { { "txtFOTP", "00000x" }, { "txtFPassword", "newpass" } });
+            }
+            await browser.PostBack("lnkFSave", new Dictionary<string, string> { { "txtFOTP", Browser.Otp(mobile) }, { "txtFPassword", "newpass" } });
+            await browser.SignIn(mobile, "newpass");
+            Assert.Contains("toastr.error('Invalid Password')", browser.Html);
+            await browser.PostBack("lnkForgot", new Dictionary<string, string> { { "txtLogMobile", mobile } });
             await browser.PostBack("lnkFSave", new Dictionary<string, string> { { "txtFOTP", Browser.Otp(mobile) }, { "txtFPassword", "newpass" } });
             await browser.SignIn(mobile, "oldpass");
             Assert.Contains("toastr.error('Invalid Password')", browser.Html);

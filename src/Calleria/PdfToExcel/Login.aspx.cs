@@ -100,6 +100,7 @@ namespace Calleria.PdfToExcel
                                 string completeOTP = OTP.GenerateOTP(OTP.otpCharacterLength.cl5, OTP.otpType.numeric);
                                 webcommon.smsMessageSend(0, txtRegMobile.Text.Trim(), "Dear Customer, " + Environment.NewLine + "Your OTP for registration is " + completeOTP + "." + Environment.NewLine + "Thank you");
                                 Session["RegOTP"] = completeOTP;
+                                Session["RegOTPTries"] = 0;
                                 Session["RegOTPMobile"] = txtRegMobile.Text.Trim();
                                 mvRegister.ActiveViewIndex = 1;
                                 System.Web.UI.ScriptManager.RegisterStartupScript(this, GetType(), "alert", "toastr.success('OTP Send to your Mobile');", true);
@@ -147,6 +148,12 @@ namespace Calleria.PdfToExcel
                         }
                         else
                         {
+                            // Three wrong codes drop the OTP, so a new one must be sent.
+                            Session["RegOTPTries"] = Convert.ToInt32(Session["RegOTPTries"]) + 1;
+                            if ((int)Session["RegOTPTries"] >= 3)
+                            {
+                                Session.Remove("RegOTP");
+                            }
                             System.Web.UI.ScriptManager.RegisterStartupScript(this, GetType(), "alert", "toastr.error('Invalid OTP');", true);
                             txtRegOTP.Text = "";
                         }
@@ -229,6 +236,7 @@ namespace Calleria.PdfToExcel
                                 string completeOTP = OTP.GenerateOTP(OTP.otpCharacterLength.cl5, OTP.otpType.numeric);
                                 webcommon.smsMessageSend(0, txtLogMobile.Text.Trim(), "Dear Customer, " + Environment.NewLine + "Your OTP for registration is " + completeOTP + "." + Environment.NewLine + "Thank you");
                                 Session["FRegOTP"] = completeOTP;
+                                Session["FRegOTPTries"] = 0;
                                 Session["FRegMobile"] = txtLogMobile.Text.Trim();
                                 System.Web.UI.ScriptManager.RegisterStartupScript(this, GetType(), "fPassword", "$('#ForgotPassword').modal('show')", true);
                                 System.Web.UI.ScriptManager.RegisterStartupScript(this, GetType(), "alert", "toastr.success('OTP Send to your Mobile');", true);
@@ -282,6 +290,12 @@ namespace Calleria.PdfToExcel
                         }
                         else
                         {
+                            // Three wrong codes drop the OTP, so a new one must be sent.
+                            Session["FRegOTPTries"] = Convert.ToInt32(Session["FRegOTPTries"]) + 1;
+                            if ((int)Session["FRegOTPTries"] >= 3)
+                            {
+                                Session.Remove("FRegOTP");
+                            }
                             System.Web.UI.ScriptManager.RegisterStartupScript(this, GetType(), "alert", "toastr.error('Invalid OTP');", true);
                             txtFOTP.Text = "";
                             txtFPassword.Text = "";
