@@ -104,6 +104,18 @@ namespace SiteTests
         }
 
         [Fact]
+        public async Task SheetIsWrittenWithoutTheTotalTextAndForANameHoldingPdf()
+        {
+            var (browser, _) = await Customer(1);
+            await Convert(browser, Pdf.Make(new[] { (50.0, 750.0, "ACME SUPPLIES LTD"), (400.0, 750.0, "Invoice No: INV-E1"), (50.0, 600.0, "Nut"), (400.0, 600.0, "7") }), "scan.pdf.pdf");
+            await browser.PostBack("lnkDownload");
+            await browser.PostBack("lnkExcelDownload");
+            var rows = MiniExcel.Query(new MemoryStream(browser.Body)).Cast<IDictionary<string, object>>()
+                .Select(r => string.Join("|", r.Values)).ToList();
+            Assert.Equal(new[] { "Invoice|Item|Amount|Total", "INV-E1|Nut|7|0" }, rows);
+        }
+
+        [Fact]
         public async Task UploadedPdfCanBeDownloadedAndTheDialogClosed()
         {
             var (browser, _) = await Customer(0);

@@ -76,6 +76,7 @@ namespace PDFtoEXCEL.Pages
         /// </summary>
         private void pdfToExcel(string filename, string companycode)
         {
+            PdfReader reader = null;
             try
             {
                 DataTable dt = QueryExecuteObject.dataTable("SELECT * FROM pdfprofile_header where pph_id=" + long.Parse(companycode));
@@ -110,7 +111,7 @@ namespace PDFtoEXCEL.Pages
                     }
                     string filepath = Server.MapPath("/files/upload/" + filename);
 
-                    PdfReader reader = new PdfReader(@filepath);
+                    reader = new PdfReader(@filepath);
                     for (int page = 1; page <= reader.NumberOfPages; page++)
                     {
                         // Each pass shifts the detail regions down by one line height. For
@@ -188,10 +189,12 @@ namespace PDFtoEXCEL.Pages
                                     {
                                         string Result = FindTextPosition(reader, dr1["ppd_findtext"].ToString());
                                         // FindTextPosition returns null when the text is absent,
-                                        // so Split then throws and the whole conversion is only
-                                        // logged.
-                                        string[] textPoints = Result.Split('|');
-                                        lastword = getParagraphByCoOrdinate(reader, reader.NumberOfPages, float.Parse(dr1["ppd_llx"].ToString()), float.Parse(textPoints[2]), float.Parse(dr1["ppd_urx"].ToString()), float.Parse(textPoints[4]));
+                                        // and nothing is read for the field then.
+                                        if (Result != null)
+                                        {
+                                            string[] textPoints = Result.Split('|');
+                                            lastword = getParagraphByCoOrdinate(reader, reader.NumberOfPages, float.Parse(dr1["ppd_llx"].ToString()), float.Parse(textPoints[2]), float.Parse(dr1["ppd_urx"].ToString()), float.Parse(textPoints[4]));
+                                        }
                                     }
                                     else
                                     {
@@ -303,7 +306,7 @@ namespace PDFtoEXCEL.Pages
                         FinishLine(drow, _previousRow, dttemplate);
                         dtNew.Rows.Add(drow);
                     }
-                    filename = filename.Replace(".pdf", "") + ".xlsx";
+                    filename = filename.Replace(".pdf", ".xlsx");
                     // Writes a file with the same name and .xlsx in place of .pdf; the download
                     // handler builds the same name.
                     PDFtoExcel.CreateExcel(dtNew, @filename);
@@ -314,6 +317,13 @@ namespace PDFtoEXCEL.Pages
             {
 
                 WebLog.writeLog(ex, null, null);
+            }
+            finally
+            {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
             }
 
 

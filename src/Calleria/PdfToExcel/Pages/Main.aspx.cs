@@ -86,8 +86,7 @@ namespace Calleria.PdfToExcel.Pages
                                 if (custverifytext == pdfverifytext)
                                 {
                                     DataTable dtInvoice = QueryExecuteObject.dataTable("select * from pdfprofile_detail where ppd_pph_id=" + long.Parse(ddComapnylist.SelectedValue) + " and ppd_isinvoice=1");
-                                    // With no invoice field in the template nothing happens and
-                                    // the reader stays open.
+                                    // With no invoice field in the template nothing happens.
                                     if (dtInvoice.Rows.Count > 0)
                                     {
                                         string invoiceno = getParagraphByCoOrdinate(reader, 1, float.Parse(dtInvoice.Rows[0]["ppd_llx"].ToString()), float.Parse(dtInvoice.Rows[0]["ppd_lly"].ToString()), float.Parse(dtInvoice.Rows[0]["ppd_urx"].ToString()), float.Parse(dtInvoice.Rows[0]["ppd_ury"].ToString()));
@@ -143,7 +142,7 @@ namespace Calleria.PdfToExcel.Pages
                             {
                                 lblMessage.Text = "Please Contact Software Vendor 000-00 000 000";
                                 lblMessage.CssClass = "text-danger";
-                                reader.Close();
+                                reader?.Close();
                             }
                         }
                     }
@@ -163,6 +162,13 @@ namespace Calleria.PdfToExcel.Pages
             {
 
                 WebLog.writeLog(ex, null, null);
+            }
+            finally
+            {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
             }
 
         }

@@ -30,6 +30,7 @@ namespace Calleria.PdfToExcel.Pages
         {
             PdfReader reader = new PdfReader(Server.MapPath(@"..\files\upload\1_lu.pdf"));
             Rectangle rectangle = reader.GetPageSize(1);
+            reader.Close();
         }
         /// <summary>
         /// Lists each text chunk with its box as "|text|left*bottom|right*top" across all pages, to
