@@ -356,11 +356,11 @@ namespace PDFtoEXCEL.Pages
         /// Returns the text whose rendering falls inside the rectangle given as llx, lly, urx, ury
         /// in PDF user units, or null on failure.
         /// </summary>
-        public string getParagraphByCoOrdinate(PdfReader reader, int pageno, float coordanate1, float coordanate2, float coordanate3, float coordanate4)
+        public string getParagraphByCoOrdinate(PdfReader reader, int pageno, float llx, float lly, float urx, float ury)
         {
             try
             {
-                Rectangle coOrdinatedRectangle = new Rectangle(coordanate1, coordanate2, coordanate3, coordanate4);
+                Rectangle coOrdinatedRectangle = new Rectangle(llx, lly, urx, ury);
                 RenderFilter[] renderFilter = { new RegionTextRenderFilter(coOrdinatedRectangle) };
                 ITextExtractionStrategy textExtractionStrategy = new FilteredTextRenderListener(new LocationTextExtractionStrategy(), renderFilter);
                 string text = PdfTextExtractor.GetTextFromPage(reader, pageno, textExtractionStrategy);

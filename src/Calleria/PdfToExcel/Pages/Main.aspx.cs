@@ -177,9 +177,9 @@ namespace Calleria.PdfToExcel.Pages
         /// Same region extraction as on the transaction page, but exceptions here reach the
         /// caller's catch.
         /// </summary>
-        public string getParagraphByCoOrdinate(PdfReader reader, int pageno, float coordanate1, float coordanate2, float coordanate3, float coordanate4)
+        public string getParagraphByCoOrdinate(PdfReader reader, int pageno, float llx, float lly, float urx, float ury)
         {
-            iTextSharp.text.Rectangle coOrdinatedRectangle = new iTextSharp.text.Rectangle(coordanate1, coordanate2, coordanate3, coordanate4);
+            iTextSharp.text.Rectangle coOrdinatedRectangle = new iTextSharp.text.Rectangle(llx, lly, urx, ury);
             RenderFilter[] renderFilter = { new RegionTextRenderFilter(coOrdinatedRectangle) };
             ITextExtractionStrategy textExtractionStrategy = new FilteredTextRenderListener(new LocationTextExtractionStrategy(), renderFilter);
             string text = PdfTextExtractor.GetTextFromPage(reader, pageno, textExtractionStrategy);
