@@ -51,8 +51,7 @@ public static class PDFtoExcel
             }
             string Username = LoginCookies["Username"];
             string Mobile = LoginCookies["Mobile"];
-            List<string> cookieslist = new List<string>() { ID, Username, Mobile };
-            return cookieslist;
+            return new List<string>() { ID, Username, Mobile };
         }
         return null;
     }

@@ -193,7 +193,7 @@ namespace Calleria.PdfToExcel
                         if (strCode != null)
                         {
                             Session.Remove("RegMobile");
-                            PDFtoExcel.setCookies(strCode.ToString(), txtRegName.Text.Trim(), regMobile);
+                            PDFtoExcel.setCookies(strCode, txtRegName.Text.Trim(), regMobile);
                             Response.Redirect("/MainPage", false);
                         }
                         else
@@ -329,9 +329,7 @@ namespace Calleria.PdfToExcel
                 pInputParams.Add(email);
                 pInputParams.Add(password);
                 pInputParams.Add(changePassword);
-                object pm_seqno = QueryExecuteObject.Procedures("usp_pdfcustomer_master", pInputParams, false);
-
-                return pm_seqno.ToString();
+                return QueryExecuteObject.Procedures("usp_pdfcustomer_master", pInputParams, false).ToString();
             }
             catch (Exception)
             {

@@ -363,9 +363,7 @@ namespace PDFtoEXCEL.Pages
                 Rectangle coOrdinatedRectangle = new Rectangle(llx, lly, urx, ury);
                 RenderFilter[] renderFilter = { new RegionTextRenderFilter(coOrdinatedRectangle) };
                 ITextExtractionStrategy textExtractionStrategy = new FilteredTextRenderListener(new LocationTextExtractionStrategy(), renderFilter);
-                string text = PdfTextExtractor.GetTextFromPage(reader, pageno, textExtractionStrategy);
-
-                return text;
+                return PdfTextExtractor.GetTextFromPage(reader, pageno, textExtractionStrategy);
             }
             catch (Exception ex)
             {
@@ -496,7 +494,7 @@ namespace PDFtoEXCEL.Pages
 
 
 
-                        lblExcelfile.Text = filename.ToString();
+                        lblExcelfile.Text = filename;
                         lblFiletype.Text = "Excel";
                         // Rebinds the grid so the row shows as downloaded.
                         TransactionLoad();
@@ -511,7 +509,7 @@ namespace PDFtoEXCEL.Pages
                 else
                 {
                     filename = filename.Replace(".pdf", ".xlsx");
-                    lblExcelfile.Text = filename.ToString();
+                    lblExcelfile.Text = filename;
                     lblFiletype.Text = "Excel";
                     ScriptManager.RegisterStartupScript(this, this.GetType(), "Exceldownload", "$('#ExcelFile').modal('show')", true);
                 }
@@ -560,16 +558,16 @@ namespace PDFtoEXCEL.Pages
             try
             {
                 ScriptManager.RegisterStartupScript(this, this.GetType(), "Exceldownload", "$('#ExcelFile').modal('hide')", true);
-                string filetype = lblFiletype.Text.ToString();
+                string filetype = lblFiletype.Text;
                 if (filetype.ToLower() == "excel")
                 {
                     // The stored name with .pdf replaced by .xlsx, which matches the name
                     // pdfToExcel wrote.
-                    FilesDownload("/files/download/" + lblExcelfile.Text.ToString(), "application /vnd.ms-excel");
+                    FilesDownload("/files/download/" + lblExcelfile.Text, "application /vnd.ms-excel");
                 }
                 else
                 {
-                    FilesDownload("/files/upload/" + lblExcelfile.Text.ToString(), "text/html");
+                    FilesDownload("/files/upload/" + lblExcelfile.Text, "text/html");
                 }
             }
             catch (Exception ex)

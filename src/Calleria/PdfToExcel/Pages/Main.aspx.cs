@@ -114,7 +114,7 @@ namespace Calleria.PdfToExcel.Pages
                                             // call sends the seqno and 1.
                                             parameters.Add(0);
                                             parameters.Add(cookiesChecked[0]);
-                                            parameters.Add(ddComapnylist.SelectedValue.ToString());
+                                            parameters.Add(ddComapnylist.SelectedValue);
                                             parameters.Add(invoiceno);
                                             parameters.Add(Customfilename);
                                             parameters.Add(reader.NumberOfPages);
@@ -182,8 +182,7 @@ namespace Calleria.PdfToExcel.Pages
             iTextSharp.text.Rectangle coOrdinatedRectangle = new iTextSharp.text.Rectangle(llx, lly, urx, ury);
             RenderFilter[] renderFilter = { new RegionTextRenderFilter(coOrdinatedRectangle) };
             ITextExtractionStrategy textExtractionStrategy = new FilteredTextRenderListener(new LocationTextExtractionStrategy(), renderFilter);
-            string text = PdfTextExtractor.GetTextFromPage(reader, pageno, textExtractionStrategy);
-            return text;
+            return PdfTextExtractor.GetTextFromPage(reader, pageno, textExtractionStrategy);
 
         }
         public CalleriaSoftPDFTOEXCEL Master
